@@ -1,0 +1,35 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace ChromaCore.Game
+{
+    public class LevelEnd : MonoBehaviour
+    {
+        private void OnCollisionEnter2D(Collision2D collision)
+        {
+            if (collision.gameObject.CompareTag("Player"))
+            {
+                // In "Online Levels" reaching the end finishes a playtest in the editor or exits
+                // the level with a win message. Elsewhere it advances to the next built-in level.
+                if (SceneManager.GetActiveScene().name == "Online Levels")
+                {
+                    if (EditorMenus.inEditor)
+                    {
+                        EditorTester.EndPlaytest();
+                    }
+                    else
+                    {
+                        OnlineLevelPlayer.ExitLevel();
+                        // The constructor alone shows the box; the variable is not used further.
+                        MessageBox messageBox = new MessageBox("You won!", "You won lol");
+                    }
+                }
+                else
+                {
+                    Destroy(gameObject);
+                    GameObject.Find("Game Manager").GetComponent<LevelManager>().ChangeLevels();
+                }
+            }
+        }
+    }
+}
