@@ -1,0 +1,100 @@
+// The host: plays the engine's part for the game's scripts. It sets the data folders, loads the
+// scenes built in Scenes.cs, and reads one command a line from standard input.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static class Program
+{
+    public static void Main(string[] args)
+    {
+        Start(args.Length > 0 ? args[0] : "data");
+        string line;
+        while (!Engine.quit && (line = Console.ReadLine()) != null)
+        {
+            try { Run(line); }
+            catch (Exception e) when (e is ArgumentException || e is FormatException || e is InvalidOperationException || e is NullReferenceException)
+            {
+                Console.WriteLine("? " + e.Message);
+            }
+        }
+    }
+
+    /// <summary>A start of the game: data folders set, scenes registered, "Menu" loaded.</summary>
+    public static void Start(string dataPath)
+    {
+        Engine.Start(dataPath);
+        Scenes.Register();
+        Engine.LoadScene("Menu");
+    }
+
+    static List<string> Split(string line)
+    {
+        var words = new List<string>();
+        for (int i = 0; i < line.Length; i++)
+        {
+            if (char.IsWhiteSpace(line[i])) continue;
+            int end = line[i] == '"' ? line.IndexOf('"', i + 1) : line.IndexOf(' ', i);
+            if (end < 0) end = line.Length;
+            words.Add(line[i] == '"' ? line.Substring(i + 1, end - i - 1) : line.Substring(i, end - i));
+            i = end;
+        }
+        return words;
+    }
+
+    static GameObject Find(string name) => GameObject.Find(name) ?? throw new ArgumentException("no active object named " + name);
+
+    public static void Run(string line)
+    {
+        List<string> w = Split(line);
+        if (w.Count == 0) return;
+        string Arg(int i) => w.Count > i ? w[i] : throw new ArgumentException("missing argument for " + w[0]);
+        switch (w[0])
+        {
+            case "frames": Engine.Step(int.Parse(Arg(1))); break;
+            case "press": Engine.Press(Enum.Parse<KeyCode>(Arg(1))); break;
+            case "hold": Engine.Hold(Enum.Parse<KeyCode>(Arg(1))); break;
+            case "release": Engine.Release(Enum.Parse<KeyCode>(Arg(1))); break;
+            case "mouse": Engine.MoveMouse(float.Parse(Arg(1), CultureInfo.InvariantCulture), float.Parse(Arg(2), CultureInfo.InvariantCulture)); break;
+            case "send": Send(Find(Arg(1)), Arg(2), w.Count > 3 ? w[3] : null); break;
+            case "type": Find(Arg(1)).GetComponent<TMP_InputField>().text = w.Count > 2 ? w[2] : ""; break;
+            case "toggle": Find(Arg(1)).GetComponent<Toggle>().isOn = Arg(2) == "on"; break;
+            case "slider": Find(Arg(1)).GetComponent<Slider>().value = float.Parse(Arg(2), CultureInfo.InvariantCulture); break;
+            case "click": Find(Arg(1)).GetComponent<Button>().onClick.Invoke(); break;
+            case "show":
+                foreach (GameObject root in UnityEngine.SceneManagement.SceneManager.GetActiveScene().GetRootGameObjects()) Show(root, 0);
+                break;
+            case "quit": Engine.Quit(); break;
+            default: throw new ArgumentException("unknown command " + w[0]);
+        }
+    }
+
+    /// <summary>As a UI button does: the argument is converted to the type the method takes.</summary>
+    static void Send(GameObject target, string method, string arg)
+    {
+        if (arg == null) { target.SendMessage(method); return; }
+        Type type = target.GetComponents<Component>()
+            .SelectMany(c => c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+            .Where(m => m.Name == method && m.GetParameters().Length == 1)
+            .Select(m => m.GetParameters()[0].ParameterType).FirstOrDefault() ?? throw new ArgumentException($"{target.name} has no {method} with an argument");
+        object value;
+        if (arg.StartsWith("@")) value = Find(arg.Substring(1)).GetComponents<Component>().FirstOrDefault(type.IsInstanceOfType);
+        else if (type == typeof(string)) value = arg;
+        else value = Convert.ChangeType(arg, type, CultureInfo.InvariantCulture);
+        target.SendMessage(method, value);
+    }
+
+    static void Show(GameObject go, int depth)
+    {
+        if (!go.activeSelf) return;
+        string text = go.GetComponent<TMP_Text>()?.text ?? go.GetComponent<TMP_InputField>()?.text;
+        Vector3 p = go.transform.position;
+        Console.WriteLine($"{new string(' ', depth * 2)}{go.name} ({p.x:0.##}, {p.y:0.##}){(text != null ? " \"" + text.Replace("\n", "\\n") + "\"" : "")}");
+        for (int i = 0; i < go.transform.childCount; i++) Show(go.transform.GetChild(i).gameObject, depth + 1);
+    }
+}
