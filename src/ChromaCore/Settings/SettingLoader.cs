@@ -29,9 +29,8 @@ namespace ChromaCore.Settings
             LoadSettings();
         }
         /// <summary>
-        /// Indices follow SettingManager.UpdateValue, except that there 3 is RGB and 4 is debug,
-        /// while here 3 is debug and 4 is RGB. Index 6 (cursor) has no case because Pause reads
-        /// hideCursor every frame.
+        /// Indices follow SettingManager.UpdateValue. Index 6 (cursor) has no case because Pause
+        /// reads hideCursor every frame.
         /// </summary>
         public void UpdateSetting(int index)
         {
@@ -50,10 +49,10 @@ namespace ChromaCore.Settings
                     else if (!windowedMode && !Screen.fullScreen) Screen.SetResolution(Screen.currentResolution.width, Screen.currentResolution.height, true);
                     break;
                 case 3:
-                    Debugger.Menu.enable = debugMode;
+                    CharCustom.rgb = rgbPlayer;
                     break;
                 case 4:
-                    CharCustom.rgb = rgbPlayer;
+                    Debugger.Menu.enable = debugMode;
                     break;
                 case 5:
                     Player.Manager.enableParticles = particles;
