@@ -33,16 +33,22 @@ public static class Program
         Engine.LoadScene("Menu");
     }
 
+    /// <summary>Words split at spaces; double quotes keep spaces inside a word.</summary>
     static List<string> Split(string line)
     {
         var words = new List<string>();
-        for (int i = 0; i < line.Length; i++)
+        var word = new System.Text.StringBuilder();
+        bool quoted = false, started = false;
+        foreach (char ch in line + " ")
         {
-            if (char.IsWhiteSpace(line[i])) continue;
-            int end = line[i] == '"' ? line.IndexOf('"', i + 1) : line.IndexOf(' ', i);
-            if (end < 0) end = line.Length;
-            words.Add(line[i] == '"' ? line.Substring(i + 1, end - i - 1) : line.Substring(i, end - i));
-            i = end;
+            if (ch == '"') { quoted = !quoted; started = true; }
+            else if (char.IsWhiteSpace(ch) && !quoted)
+            {
+                if (started) words.Add(word.ToString());
+                word.Clear();
+                started = false;
+            }
+            else { word.Append(ch); started = true; }
         }
         return words;
     }
