@@ -12,8 +12,7 @@ public class ClassicTests : GameTest
     {
         Run("send \"Main Menu\" ButtonEvent 2", "frames 1");
         foreach (string toggle in togglesOn) Run($"toggle \"{toggle}\" on");
-        Run("send \"Main Menu\" ButtonEvent 5", "frames 1", "click Classic", "frames 30");
-        Assert.Equal("Classic", SceneManager.GetActiveScene().name);
+        OpenMode("Classic");
     }
 
     static Vector3 PlayerPosition => Find("Player").transform.position;

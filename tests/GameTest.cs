@@ -17,6 +17,17 @@ public abstract class GameTest : IDisposable
         Program.Start(dataPath);
     }
 
+    /// <summary>Opens a mode from the main menu's mode screen and waits out the fade.</summary>
+    protected static void OpenMode(string button)
+    {
+        Run("send \"Main Menu\" ButtonEvent 5", "frames 1", $"click \"{button}\"", "frames 30");
+        Assert.Equal(button, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+    }
+
+    /// <summary>The mouse at a world point of the scene's camera, which looks at the origin.</summary>
+    protected static void Mouse(float x, float y) =>
+        Run(FormattableString.Invariant($"mouse {960 + 108 * x} {540 + 108 * y}"));
+
     protected static void Frames(int n) => Engine.Step(n);
     protected static void Run(params string[] commands) => Array.ForEach(commands, Program.Run);
     protected static GameObject Find(string name) => GameObject.Find(name);
