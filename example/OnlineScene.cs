@@ -114,10 +114,98 @@ public static partial class Scenes
         list.ListItemPrefab = Engine.Prefab(item);
         storer.listController = list;
 
-        SharedLevels(canvas, selector, menus, blockSet, player);
+        SharedLevels(canvas, selector, editor, level, blockSet, player);
         SystemCanvas();
     }
 
-    /// <summary>The account, upload and shared level parts; filled in with the online issue.</summary>
-    static void SharedLevels(GameObject canvas, GameObject selector, EditorMenus menus, GameObject[] blockSet, GameObject player) { }
+    static GameObject Window(string name, GameObject parent, params string[] fields)
+    {
+        GameObject window = Obj(name, parent, active: false, ui: true);
+        foreach (string field in fields) Field(field, window);
+        return window;
+    }
+
+    static void Open(GameObject parent, GameObject window) => ButtonObject("Open " + window.name, parent, () => window.SetActive(true));
+
+    /// <summary>The account, upload and shared level parts on "LootLocker Manager".</summary>
+    static void SharedLevels(GameObject canvas, GameObject selector, GameObject editor, GameObject level, GameObject[] blockSet, GameObject player)
+    {
+        GameObject manager = Obj("LootLocker Manager");
+        LootLockerManager account = Add<LootLockerManager>(manager);
+        OnlineLevelManager levels = Add<OnlineLevelManager>(manager);
+        OnlineLevelLoader loader = Add<OnlineLevelLoader>(manager);
+        OnlineLevelPlayer playing = Add<OnlineLevelPlayer>(manager);
+
+        GameObject online = Obj("Online Canvas", ui: true);
+        levels.mainUI = online;
+        GameObject loggedOut = Obj("Logged Out Panel", online, ui: true);
+        GameObject register = Window("Register Window", online, "Register Email", "Register Password", "Register Name");
+        ButtonObject("Register", register, account.Register);
+        GameObject login = Window("Login Window", online, "Login Email", "Login Password");
+        Toggle remember = Add<Toggle>(Obj("Remember Me", login, ui: true));
+        ButtonObject("Log In", login, account.Login);
+        GameObject reset = Window("Password Reset Window", online, "Reset Email");
+        ButtonObject("Send Reset", reset, account.ResetPassword);
+        Open(loggedOut, register);
+        Open(loggedOut, login);
+        Open(loggedOut, reset);
+        GameObject loggedIn = Obj("Logged In Panel", online, active: false, ui: true);
+        TMP_Text playerName = Text("Player Name", loggedIn);
+        ButtonObject("Log Out", loggedIn, account.LogOut);
+        object[] accountFields =
+        {
+            "registerWindow", register, "registerEmailInput", Get<TMP_InputField>(register, 0), "registerPasswordInput", Get<TMP_InputField>(register, 1),
+            "nameInput", Get<TMP_InputField>(register, 2), "loginWindow", login, "loginEmailInput", Get<TMP_InputField>(login, 0),
+            "loginPasswordInput", Get<TMP_InputField>(login, 1), "passwordResetWindow", reset, "passwordResetEmailInput", Get<TMP_InputField>(reset, 0),
+            "rememberMe", remember, "playerName", playerName, "logInSettings", loggedOut, "managerSettings", loggedIn
+        };
+        for (int i = 0; i < accountFields.Length; i += 2) Set(account, (string)accountFields[i], accountFields[i + 1]);
+
+        GameObject upload = Obj("Upload Panel", online, active: false, ui: true);
+        ButtonObject("Upload", upload, levels.CreateLevelAsset);
+        GameObject success = Obj("Success Panel", online, active: false, ui: true);
+        Text("Success Text", success);
+        GameObject error = Obj("Error Panel", online, active: false, ui: true);
+        Text("Error Text", error);
+
+        GameObject list = Obj("Online Level List", active: false, ui: true);
+        GameObject page = Obj("Page", tag: "ListPages", ui: true);
+        for (int i = 1; i <= 9; i++)
+        {
+            LevelEntryData entry = Add<LevelEntryData>(Obj("Entry " + i, page, active: false, ui: true));
+            entry.nameText = Text("Name", entry.gameObject);
+            entry.authorText = Text("Author", entry.gameObject);
+            entry.levelIcon = Add<Image>(Obj("Icon", entry.gameObject, ui: true));
+            Set(entry, "contextMenu", Obj("Context Menu", entry.gameObject, active: false, ui: true));
+        }
+        object[] listFields =
+        {
+            "levelUploadUI", upload, "waitUI", Obj("Wait Panel", online, active: false, ui: true), "successUI", success, "errorUI", error,
+            "pagePrefab", Engine.Prefab(page), "ListObj", Obj("List", list, ui: true).transform,
+            "LeftArrow", ButtonObject("Left Arrow", list, levels.LoadPreviousPage).gameObject, "RightArrow", ButtonObject("Right Arrow", list, levels.LoadNextPage).gameObject
+        };
+        for (int i = 0; i < listFields.Length; i += 2) Set(levels, (string)listFields[i], listFields[i + 1]);
+        ButtonObject("Refresh", list, levels.RefreshPage);
+        // The editor's tools and its level rest while shared levels are browsed and played.
+        void ShowEditor(bool show)
+        {
+            list.SetActive(!show);
+            selector.SetActive(show);
+            level.SetActive(show);
+            editor.GetComponent<EditorCore>().enabled = editor.GetComponent<EditorTester>().enabled = show;
+        }
+        ButtonObject("Level Editor", list, () => ShowEditor(true));
+        ButtonObject("Shared Levels", selector, () => { ShowEditor(false); editor.GetComponent<EditorMenus>().SetEditorState(false); levels.UpdateLevelList(1); });
+
+        GameObject game = Obj("Game", active: false);
+        Set(loader, "sCanvas", list);
+        Set(loader, "gObject", game);
+        Set(loader, "levelObj", Obj("Online Level", game));
+        loader.blockSet = blockSet;
+        Set(playing, "player", player);
+        Set(playing, "gameTransform", game.transform);
+        Set(playing, "pauseAnimator", Add<Animator>(Obj("Pause Menu", canvas, ui: true)));
+    }
+
+    static T Get<T>(GameObject parent, int child) => parent.transform.GetChild(child).GetComponent<T>();
 }

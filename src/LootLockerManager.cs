@@ -140,8 +140,8 @@ public class LootLockerManager : MonoBehaviour
     {
         string email = loginEmailInput.text;
         string password = loginPasswordInput.text;
-        // Always true, so the rememberMe toggle has no effect on login.
-        bool rememberToggle = true;
+        // A remembered login is resumed by AutoLogin at the next start.
+        bool rememberToggle = rememberMe.isOn;
 
         loginWindow.SetActive(false);
 

@@ -154,9 +154,11 @@ public class OnlineLevelManager : MonoBehaviour
         if(page > 1) LeftArrow.SetActive(true);
         else LeftArrow.SetActive(false);
         RightArrow.SetActive(false);
-        // Ten assets are requested but only nine are shown. A tenth entry only serves as the
-        // signal that the next-page arrow should be enabled.
-        LootLockerSDKManager.GetAssetListWithCount(10, (response) =>
+        // The assets up to the asked page and one more are requested; the nine of the page are
+        // shown, and one past them only serves as the signal that the next-page arrow should be
+        // enabled.
+        int first = (page - 1) * 9;
+        LootLockerSDKManager.GetAssetListWithCount(first + 10, (response) =>
         {
             if (!response.success)
             {
@@ -168,11 +170,11 @@ public class OnlineLevelManager : MonoBehaviour
             newPage.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
             newPage.GetComponent<RectTransform>().localScale = Vector3.one;
 
-            for (int i = 0; i < response.assets.Length; i++)
+            for (int i = first; i < response.assets.Length; i++)
             {
-                // Index 9 is the tenth asset. Seeing it means another page exists, and the loop
-                // stops so only nine prefab children are used.
-                if(i == 9)
+                // Index first + 9 is the tenth asset from the page's start. Seeing it means another
+                // page exists, and the loop stops so only nine prefab children are used.
+                if(i == first + 9)
                 {
                     RightArrow.SetActive(true);
                     break;
@@ -180,7 +182,7 @@ public class OnlineLevelManager : MonoBehaviour
 
                 // The page prefab must have at least nine children, each with a LevelEntryData
                 // component.
-                GameObject levelEntry = newPage.transform.GetChild(i).gameObject;
+                GameObject levelEntry = newPage.transform.GetChild(i - first).gameObject;
                 levelEntry.SetActive(true);
 
                 LevelEntryData data = levelEntry.GetComponent<LevelEntryData>();
@@ -193,12 +195,13 @@ public class OnlineLevelManager : MonoBehaviour
                 data.fileURL = files[1].url + "";
                 data.levelId = response.assets[i].id;
                 ulong[] playerIDs = { (ulong)response.assets[i].asset_candidate.created_by_player_id };
-                // The author name arrives later, after UpdateItem has already run. The text is set
-                // directly when the lookup returns.
+                // The author name may arrive after UpdateItem has already run, so the text is also
+                // set directly when the lookup returns.
                 LootLockerSDKManager.LookupPlayerNamesByPlayerIds(playerIDs, (a) =>
                 {
                     if (a.success)
                     {
+                        data.author = a.players[0].name;
                         data.authorText.text = a.players[0].name;                        
                     }
                     else

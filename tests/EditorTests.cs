@@ -8,22 +8,6 @@ using Xunit;
 
 public class EditorTests : GameTest
 {
-    static SerializableObject Saved(int id, float x, float y, float w = 1, float h = 1) =>
-        new SerializableObject(new Vector2(x, y), new Vector2(w, h), Quaternion.identity, id, 0);
-
-    /// <summary>Writes a level file, with its spawn at the origin, before the editor lists the files.</summary>
-    void SaveLevelFile(string name, params SerializableObject[] objects)
-    {
-        Directory.CreateDirectory(Path.Combine(dataPath, "Levels"));
-        EditorSaveSystem.SaveData(new LevelDataStorer { objects = objects, playerSpawn = new[] { 0f, 0f } }, Path.Combine(dataPath, "Levels", name + ".level"));
-    }
-
-    static void LoadLevel(string name)
-    {
-        Run($"send Save SelectLevel {Array.IndexOf(Get<LevelDataStorer>("Save").files, name)}", "click \"Load Level\"", "frames 3");
-        Assert.Null(Find("Selector Canvas"));
-    }
-
     static string[] Listed() =>
         Enumerable.Range(0, Find("Content").transform.childCount).Select(i => Find("Content").transform.GetChild(i).GetChild(0).GetComponent<TMP_Text>().text).ToArray();
 

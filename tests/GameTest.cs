@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -27,6 +28,22 @@ public abstract class GameTest : IDisposable
     /// <summary>The mouse at a world point of the scene's camera, which looks at the origin.</summary>
     protected static void Mouse(float x, float y) =>
         Run(FormattableString.Invariant($"mouse {960 + 108 * x} {540 + 108 * y}"));
+
+    protected static SerializableObject Saved(int id, float x, float y, float w = 1, float h = 1) =>
+        new SerializableObject(new Vector2(x, y), new Vector2(w, h), Quaternion.identity, id, 0);
+
+    /// <summary>Writes a level file, with its spawn at the origin, before the editor lists the files.</summary>
+    protected void SaveLevelFile(string name, params SerializableObject[] objects)
+    {
+        Directory.CreateDirectory(Path.Combine(dataPath, "Levels"));
+        EditorSaveSystem.SaveData(new LevelDataStorer { objects = objects, playerSpawn = new[] { 0f, 0f } }, Path.Combine(dataPath, "Levels", name + ".level"));
+    }
+
+    protected static void LoadLevel(string name)
+    {
+        Run($"send Save SelectLevel {Array.IndexOf(Get<LevelDataStorer>("Save").files, name)}", "click \"Load Level\"", "frames 3");
+        Assert.Null(Find("Selector Canvas"));
+    }
 
     protected static void Frames(int n) => Engine.Step(n);
     protected static void Run(params string[] commands) => Array.ForEach(commands, Program.Run);

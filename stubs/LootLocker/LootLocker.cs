@@ -39,10 +39,35 @@ namespace LootLocker.Requests
         class Account { public string email, password, name = ""; public int id; }
         class Candidate { public int id, creator; public string name; public bool completed; public List<LootLockerFile> files = new List<LootLockerFile>(); }
 
-        static readonly List<Account> accounts = new List<Account>();
-        static readonly List<Candidate> candidates = new List<Candidate>();
-        static readonly List<Candidate> assets = new List<Candidate>();
-        static Account loggedIn, remembered, session;
+        /// <summary>The server's state, with its files in a folder of its own beside the game's data.</summary>
+        class Server
+        {
+            public string folder;
+            public readonly List<Account> accounts = new List<Account>();
+            public readonly List<Candidate> candidates = new List<Candidate>();
+            public readonly List<Candidate> assets = new List<Candidate>();
+            public Account loggedIn, remembered, session;
+        }
+
+        static Server server;
+
+        /// <summary>The server of the current data folder: another folder is another server.</summary>
+        static Server Current
+        {
+            get
+            {
+                string folder = Path.Combine(UnityEngine.Application.persistentDataPath, "LootLocker Server");
+                if (server?.folder != folder) server = new Server { folder = folder };
+                return server;
+            }
+        }
+
+        static List<Account> accounts => Current.accounts;
+        static List<Candidate> candidates => Current.candidates;
+        static List<Candidate> assets => Current.assets;
+        static Account loggedIn { get => Current.loggedIn; set => Current.loggedIn = value; }
+        static Account remembered { get => Current.remembered; set => Current.remembered = value; }
+        static Account session { get => Current.session; set => Current.session = value; }
 
         static T Fail<T>(string error) where T : LootLockerResponse, new() => new T { success = false, Error = error };
 
@@ -113,7 +138,9 @@ namespace LootLocker.Requests
         public static void EndSession(Action<LootLockerResponse> onComplete)
         {
             if (session == null) { onComplete(Fail<LootLockerResponse>("no session")); return; }
-            session = loggedIn = remembered = null;
+            session = null;
+            loggedIn = null;
+            remembered = null;
             onComplete(new LootLockerResponse { success = true });
         }
 
@@ -134,7 +161,7 @@ namespace LootLocker.Requests
                 onComplete(Fail<LootLockerUserGenerateContentResponse>(candidate == null ? "no such asset candidate" : "file not found: " + filePath));
                 return;
             }
-            string folder = Path.Combine(UnityEngine.Application.persistentDataPath, "LootLocker Server", candidate.id.ToString());
+            string folder = Path.Combine(Current.folder, candidate.id.ToString());
             Directory.CreateDirectory(folder);
             string stored = Path.Combine(folder, candidate.files.Count + "_" + Path.GetFileName(fileName));
             File.Copy(filePath, stored, true);

@@ -35,8 +35,8 @@ namespace ChromaCore.Player
                 this.transform.Translate(hMove, 0, 0);
             }
             // Falling to y -6 or lower respawns through the object named "LootLocker Manager",
-            // except in "Online Levels" or the editor.
-            if (SceneManager.GetActiveScene().name != "Online Levels" && !EditorMenus.inEditor)
+            // in "Online Levels" outside the editor.
+            if (SceneManager.GetActiveScene().name == "Online Levels" && !EditorMenus.inEditor)
             {
                 if(transform.position.y <= -6)
                 {
