@@ -321,10 +321,10 @@ namespace UnityEngine
             {
                 Collider2D hit = Physics2D.Raycast(Camera.main.ScreenToWorldPoint(Input.mousePosition), Vector2.zero).collider;
                 mouseTarget = hit != null ? hit.gameObject : null;
-                mouseTarget?.SendMessage("OnMouseDown");
+                mouseTarget?.Message("OnMouseDown");
             }
             else if (Input.GetKey(KeyCode.Mouse0) && mouseTarget)
-                mouseTarget.SendMessage("OnMouseDrag");
+                mouseTarget.Message("OnMouseDrag");
             else mouseTarget = null;
         }
 

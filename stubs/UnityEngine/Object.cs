@@ -115,11 +115,17 @@ namespace UnityEngine
 
         public void SendMessage(string methodName, object value = null)
         {
+            if (!Message(methodName, value)) Debug.LogError($"SendMessage {methodName} has no receiver on {name}");
+        }
+
+        /// <summary>Calls the method on each script of an active object; false when none has it.</summary>
+        internal bool Message(string methodName, object value = null)
+        {
             bool received = false;
             if (activeInHierarchy)
                 foreach (Component c in components.ToArray())
                     if (c is MonoBehaviour mb) received |= Engine.Call(mb, methodName, value == null ? null : new[] { value });
-            if (!received) Debug.LogError($"SendMessage {methodName} has no receiver on {name}");
+            return received;
         }
 
         public static GameObject Find(string name) => Engine.Live().Find(g => g.name == name);
