@@ -6,14 +6,13 @@ using System.Collections.Generic;
 
 namespace Discord
 {
-    public enum CreateFlags { Default = 0, NoRequireDiscord = 1 }
-    public enum Result { Ok = 0, InternalError = 4 }
-    public enum LogLevel { Error = 1, Warn, Info, Debug }
+    public enum CreateFlags { Default = 0 }
+    public enum Result { Ok = 0 }
+    public enum LogLevel { Info = 3, Debug = 4 }
 
     public struct ActivityTimestamps
     {
         public long Start;
-        public long End;
     }
 
     public struct ActivityAssets

@@ -9,7 +9,7 @@ using System.Linq;
 
 namespace LootLocker.LootLockerEnums
 {
-    public enum FilePurpose { primary_thumbnail, thumbnail, file }
+    public enum FilePurpose { primary_thumbnail, file }
 }
 
 namespace LootLocker.Requests

@@ -42,8 +42,6 @@ namespace UnityEngine
     public class LineRenderer : Renderer
     {
         Vector3[] positions = new Vector3[0];
-        public int positionCount => positions.Length;
-        public Vector3 GetPosition(int index) => positions[index];
         public void SetPositions(Vector3[] points) => positions = (Vector3[])points.Clone();
     }
 
@@ -73,7 +71,6 @@ namespace UnityEngine
     {
         public bool isPlaying { get; private set; }
         public void Play() => isPlaying = true;
-        public void Stop() => isPlaying = false;
     }
 
     public class Texture2D : Object
