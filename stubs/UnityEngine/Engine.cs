@@ -118,11 +118,11 @@ namespace UnityEngine
                 foreach (GameObject g in Tree(child.gameObject)) yield return g;
         }
 
-        static void Broadcast(string message, params object[] args)
+        static void Broadcast(string message)
         {
             foreach (GameObject go in Live())
                 foreach (Component c in go.components.ToArray())
-                    if (c is MonoBehaviour mb && mb.running) Call(mb, message, args);
+                    if (c is MonoBehaviour mb && mb.running) Call(mb, message);
         }
 
         static void RunStarts()

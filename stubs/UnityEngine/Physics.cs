@@ -131,15 +131,8 @@ namespace UnityEngine
         static void Send((Collider2D a, Collider2D b) pair, string message)
         {
             Vector2 va = VelocityOf(pair.a), vb = VelocityOf(pair.b);
-            Deliver(pair.a, new Collision2D { gameObject = pair.b.gameObject, relativeVelocity = vb - va }, message);
-            Deliver(pair.b, new Collision2D { gameObject = pair.a.gameObject, relativeVelocity = va - vb }, message);
-        }
-
-        static void Deliver(Collider2D to, Collision2D collision, string message)
-        {
-            if (to.destroyed || !to.gameObject.activeInHierarchy) return;
-            foreach (Component c in to.gameObject.components.ToArray())
-                if (c is MonoBehaviour mb && mb.awoken && !mb.destroyed) Engine.Call(mb, message, collision);
+            if (!pair.a.destroyed) pair.a.gameObject.Message(message, new Collision2D { gameObject = pair.b.gameObject, relativeVelocity = vb - va });
+            if (!pair.b.destroyed) pair.b.gameObject.Message(message, new Collision2D { gameObject = pair.a.gameObject, relativeVelocity = va - vb });
         }
 
         /// <summary>The nearest collider on the ray, triggers included; a zero direction tests the point.</summary>
