@@ -58,6 +58,8 @@ public class OnlineTests : GameTest
         Assert.Equal("Error", MessageTitle());
         Run("type \"Reset Email\" ann@example.org", "click \"Send Reset\"");
         Assert.Equal("Success", MessageTitle());
+        Login("ann@example.org", "secret", false);
+        Assert.Equal("Logged in as: Player1", Get<TMP_Text>("Player Name").text);
     }
 
     [Fact]
@@ -97,6 +99,9 @@ public class OnlineTests : GameTest
             Thumbnail("level" + i);
             Upload("level" + i);
         }
+        Program.Start(dataPath);
+        OpenMode("Online Levels");
+        Login("cy@example.org", "secret", false);
 
         Run("click \"Shared Levels\"", "frames 2");
         Assert.Equal(Enumerable.Range(1, 9).Select(i => $"level{i} by Cy"), Entries());

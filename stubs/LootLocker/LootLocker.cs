@@ -1,11 +1,14 @@
 // Stand-in for the LootLocker SDK (namespaces LootLocker and LootLocker.Requests) and its
-// server, in memory: white-label accounts and logins, sessions with player ids and names, and
-// asset candidates whose attached files are copied into a folder of its own and served as
-// file:// URLs. Every answer is computed from what was sent before, and at once.
+// server: white-label accounts and logins, sessions with player ids and names, and asset
+// candidates whose attached files are copied into a folder of its own and served as file:// URLs.
+// The server's state and a remembered login are kept as JSON in that folder and read back after
+// a start. Every answer is computed from what was sent before, and at once.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.Json;
+using System.Text.Json.Serialization;
 
 namespace LootLocker.LootLockerEnums
 {
@@ -42,24 +45,40 @@ namespace LootLocker.Requests
         /// <summary>The server's state, with its files in a folder of its own beside the game's data.</summary>
         class Server
         {
-            public string folder;
-            public readonly List<Account> accounts = new List<Account>();
-            public readonly List<Candidate> candidates = new List<Candidate>();
-            public readonly List<Candidate> assets = new List<Candidate>();
-            public Account loggedIn, remembered, session;
+            [JsonIgnore] public string folder;
+            [JsonIgnore] public int start;
+            public List<Account> accounts = new List<Account>();
+            public List<Candidate> candidates = new List<Candidate>();
+            public List<Candidate> assets = new List<Candidate>();
+            public Account remembered;
+            [JsonIgnore] public Account loggedIn, session;
         }
 
         static Server server;
+        static readonly JsonSerializerOptions json = new JsonSerializerOptions { IncludeFields = true, ReferenceHandler = ReferenceHandler.Preserve };
 
-        /// <summary>The server of the current data folder: another folder is another server.</summary>
+        /// <summary>The server of the current data folder: another folder is another server, and a start reads it again.</summary>
         static Server Current
         {
             get
             {
                 string folder = Path.Combine(UnityEngine.Application.persistentDataPath, "LootLocker Server");
-                if (server?.folder != folder) server = new Server { folder = folder };
+                if (server?.folder != folder || server.start != UnityEngine.Engine.starts)
+                {
+                    string file = Path.Combine(folder, "server.json");
+                    server = File.Exists(file) ? JsonSerializer.Deserialize<Server>(File.ReadAllText(file), json) : new Server();
+                    server.folder = folder;
+                    server.start = UnityEngine.Engine.starts;
+                }
                 return server;
             }
+        }
+
+        /// <summary>Writes the server's state after a change.</summary>
+        static void Save()
+        {
+            Directory.CreateDirectory(Current.folder);
+            File.WriteAllText(Path.Combine(Current.folder, "server.json"), JsonSerializer.Serialize(Current, json));
         }
 
         static List<Account> accounts => Current.accounts;
@@ -80,6 +99,7 @@ namespace LootLocker.Requests
             else
             {
                 accounts.Add(new Account { email = email, password = password, id = accounts.Count + 1 });
+                Save();
                 onComplete(new LootLockerResponse { success = true });
             }
         }
@@ -98,6 +118,7 @@ namespace LootLocker.Requests
             }
             loggedIn = account;
             remembered = remember ? account : null;
+            Save();
             onComplete(new LootLockerWhiteLabelLoginResponse { success = true, SessionToken = Guid.NewGuid().ToString("N") });
         }
 
@@ -118,6 +139,7 @@ namespace LootLocker.Requests
         {
             if (session == null) { onComplete(Fail<LootLockerPlayerNameResponse>("no session")); return; }
             session.name = name;
+            Save();
             onComplete(new LootLockerPlayerNameResponse { success = true, name = name });
         }
 
@@ -141,6 +163,7 @@ namespace LootLocker.Requests
             session = null;
             loggedIn = null;
             remembered = null;
+            Save();
             onComplete(new LootLockerResponse { success = true });
         }
 
@@ -149,6 +172,7 @@ namespace LootLocker.Requests
             if (session == null) { onComplete(Fail<LootLockerUserGenerateContentResponse>("no session")); return; }
             var candidate = new Candidate { id = candidates.Count + 1, name = name, creator = session.id };
             candidates.Add(candidate);
+            Save();
             onComplete(new LootLockerUserGenerateContentResponse { success = true, asset_candidate_id = candidate.id });
         }
 
@@ -166,6 +190,7 @@ namespace LootLocker.Requests
             string stored = Path.Combine(folder, candidate.files.Count + "_" + Path.GetFileName(fileName));
             File.Copy(filePath, stored, true);
             candidate.files.Add(new LootLockerFile { url = new Uri(stored).AbsoluteUri, name = fileName, purpose = filePurpose });
+            Save();
             onComplete(new LootLockerUserGenerateContentResponse { success = true, asset_candidate_id = candidate.id });
         }
 
@@ -176,6 +201,7 @@ namespace LootLocker.Requests
             if (candidate == null) { onComplete(Fail<LootLockerUserGenerateContentResponse>("no such asset candidate")); return; }
             candidate.completed = isCompleted;
             if (isCompleted) assets.Add(candidate);
+            Save();
             onComplete(new LootLockerUserGenerateContentResponse { success = true, asset_candidate_id = candidate.id });
         }
 

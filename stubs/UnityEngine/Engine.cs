@@ -22,7 +22,7 @@ namespace UnityEngine
         static readonly List<Routine> routines = new List<Routine>();
         static readonly List<(string name, Action build)> scenes = new List<(string, Action)>();
         static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
-        internal static int frame;
+        internal static int frame, starts;
         internal static double time;
         static bool building, endOfFrame;
         static string pendingScene;
@@ -35,7 +35,7 @@ namespace UnityEngine
         public static void Start(string dataPath)
         {
             objects.Clear(); pendingDestroy.Clear(); invokes.Clear(); routines.Clear();
-            frame = 0; time = 0; quit = false; pendingScene = null; mouseTarget = null;
+            frame = 0; time = 0; quit = false; pendingScene = null; mouseTarget = null; starts++;
             Time.timeScale = 1;
             Input.Reset();
             Application.persistentDataPath = Path.GetFullPath(dataPath);
