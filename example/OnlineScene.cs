@@ -75,13 +75,15 @@ public static partial class Scenes
         Toggle collision = Add<Toggle>(Obj("Collision Toggle", properties, ui: true));
         collision.onValueChanged.AddListener(on => core.ChangeObjectProperty(0));
         Set(core, "pCollision", collision);
-        Set(core, "pSpecialId", Field("Special Id", properties));
+        TMP_InputField specialId = Field("Special Id", properties);
+        specialId.onEndEdit.AddListener(text => core.ChangeObjectProperty(1));
+        Set(core, "pSpecialId", specialId);
         core.editorUiElements = new List<GameObject> { Obj("Build Tools", tools, ui: true), Obj("Select Tools", tools, ui: true) };
         core.buildCursor = new Texture2D(32, 32);
 
         menus.sceneManager = sceneM;
         menus.escMenu = Obj("Escape Menu", canvas, active: false, ui: true);
-        ButtonObject("Close Level", menus.escMenu, menus.CloseLevel);
+        ButtonObject("Close Level", menus.escMenu, () => { menus.CloseLevel(); menus.escMenu.SetActive(false); menus.SetTimeBypass(false); });
         menus.tools = tools;
         menus.tText = Text("Tools Text", canvas, "Hide Tools");
 
@@ -165,8 +167,10 @@ public static partial class Scenes
         ButtonObject("Upload", upload, levels.CreateLevelAsset);
         GameObject success = Obj("Success Panel", online, active: false, ui: true);
         Text("Success Text", success);
+        ButtonObject("Close Success", success, () => success.SetActive(false));
         GameObject error = Obj("Error Panel", online, active: false, ui: true);
         Text("Error Text", error);
+        ButtonObject("Close Error", error, () => error.SetActive(false));
 
         GameObject list = Obj("Online Level List", active: false, ui: true);
         GameObject page = Obj("Page", tag: "ListPages", ui: true);

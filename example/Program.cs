@@ -55,6 +55,16 @@ public static class Program
 
     static GameObject Find(string name) => GameObject.Find(name) ?? throw new ArgumentException("no active object named " + name);
 
+    static T Get<T>(string name) where T : Component =>
+        Find(name).GetComponent<T>() ?? throw new ArgumentException($"{name} has no {typeof(T).Name}");
+
+    /// <summary>Runs the game's code under a command; an exception it throws is logged, as the frame loop does.</summary>
+    static void Game(Action action)
+    {
+        try { action(); }
+        catch (Exception e) { Debug.LogException(e); }
+    }
+
     public static void Run(string line)
     {
         List<string> w = Split(line);
@@ -68,10 +78,22 @@ public static class Program
             case "release": Engine.Release(Enum.Parse<KeyCode>(Arg(1))); break;
             case "mouse": Engine.MoveMouse(float.Parse(Arg(1), CultureInfo.InvariantCulture), float.Parse(Arg(2), CultureInfo.InvariantCulture)); break;
             case "send": Send(Find(Arg(1)), Arg(2), w.Count > 3 ? w[3] : null); break;
-            case "type": Find(Arg(1)).GetComponent<TMP_InputField>().text = w.Count > 2 ? w[2] : ""; break;
-            case "toggle": Find(Arg(1)).GetComponent<Toggle>().isOn = Arg(2) == "on"; break;
-            case "slider": Find(Arg(1)).GetComponent<Slider>().value = float.Parse(Arg(2), CultureInfo.InvariantCulture); break;
-            case "click": Find(Arg(1)).GetComponent<Button>().onClick.Invoke(); break;
+            case "type":
+                TMP_InputField field = Get<TMP_InputField>(Arg(1));
+                string text = w.Count > 2 ? w[2] : "";
+                Game(() => { field.text = text; field.onEndEdit.Invoke(text); });
+                break;
+            case "toggle":
+                Toggle toggle = Get<Toggle>(Arg(1));
+                bool on = Arg(2) == "on";
+                Game(() => toggle.isOn = on);
+                break;
+            case "slider":
+                Slider slider = Get<Slider>(Arg(1));
+                float value = float.Parse(Arg(2), CultureInfo.InvariantCulture);
+                Game(() => slider.value = value);
+                break;
+            case "click": Game(Get<Button>(Arg(1)).onClick.Invoke); break;
             case "show":
                 foreach (GameObject root in UnityEngine.SceneManagement.SceneManager.GetActiveScene().GetRootGameObjects()) Show(root, 0);
                 break;
@@ -99,8 +121,10 @@ public static class Program
     {
         if (!go.activeSelf) return;
         string text = go.GetComponent<TMP_Text>()?.text ?? go.GetComponent<TMP_InputField>()?.text;
+        Color? colour = go.GetComponent<SpriteRenderer>()?.color ?? go.GetComponent<TMP_Text>()?.color;
         Vector3 p = go.transform.position;
-        Console.WriteLine($"{new string(' ', depth * 2)}{go.name} ({p.x:0.##}, {p.y:0.##}){(text != null ? " \"" + text.Replace("\n", "\\n") + "\"" : "")}");
+        Console.WriteLine($"{new string(' ', depth * 2)}{go.name} ({p.x:0.##}, {p.y:0.##}){(text != null ? " \"" + text.Replace("\n", "\\n") + "\"" : "")}" +
+            (colour.HasValue && !colour.Value.Equals(Color.white) ? " " + colour.Value : ""));
         for (int i = 0; i < go.transform.childCount; i++) Show(go.transform.GetChild(i).gameObject, depth + 1);
     }
 }

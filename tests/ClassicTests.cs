@@ -102,13 +102,12 @@ public class ClassicTests : GameTest
         Frames(20);
         Assert.False(door.activeSelf);
 
-        box.transform.position = new Vector3(-9.5f, 0, 0);
+        HoldUntil("A", () => !coin.activeSelf, 30);
+        HoldUntil("A", () => box.transform.position.x < -11, 90);
         Frames(3);
         Assert.True(door.activeSelf);
 
-        HoldUntil("A", () => !coin.activeSelf, 30);
-
-        HoldUntil("D", () => PlayerPosition.x > 0, 60);
+        HoldUntil("D", () => PlayerPosition.x > 0, 120);
         Assert.Equal(9.5f, PlayerPosition.x, 1);
         Assert.Equal(-1f, PlayerPosition.y, 1);
     }

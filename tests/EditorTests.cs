@@ -33,6 +33,8 @@ public class EditorTests : GameTest
 
         Run("send Editor CloseLevel", "frames 2", "click \"Delete Level\"", "frames 2");
         Assert.Equal(new[] { "Unnamed" }, Listed());
+        Run("click \"Delete Level\"", "frames 2", "click \"Delete Level\"", "frames 2");
+        Assert.Empty(Listed());
     }
 
     [Fact]
@@ -66,7 +68,7 @@ public class EditorTests : GameTest
         Mouse(2, 1);
         Run("press Mouse0", "frames 2");
         Assert.Equal(("Key", "Position: 2 1", "0"), (Get<TMP_Text>("Property Name").text, Get<TMP_Text>("Property Position").text, Get<TMP_InputField>("Special Id").text));
-        Run("type \"Special Id\" 5", "send Editor ChangeObjectProperty 1", "toggle \"Collision Toggle\" off", "press R", "frames 1");
+        Run("type \"Special Id\" 5", "toggle \"Collision Toggle\" off", "press R", "frames 1");
         Assert.Equal(5, key.GetComponent<Key>().id);
         Assert.True(key.GetComponent<Collider2D>().isTrigger);
         Assert.Equal(90, key.transform.eulerAngles.z, 3);
@@ -110,6 +112,8 @@ public class EditorTests : GameTest
         Mouse(1, 1);
         Run("send Editor selectCurrentObject 3", "press Mouse0", "frames 1", "press Escape", "frames 3", "click \"Close Level\"", "frames 2");
         Assert.NotNull(Find("Selector Canvas"));
+        Assert.Null(Find("Escape Menu"));
+        Assert.False(EditorTester.bypassTime);
         Assert.Single(EditorSaveSystem.LoadData(Path.Combine(dataPath, "Levels", "menus.level")).objects);
     }
 

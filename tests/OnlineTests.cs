@@ -75,6 +75,8 @@ public class OnlineTests : GameTest
         Upload("finish");
         long size = new FileInfo(Path.Combine(dataPath, "Levels", "finish.level")).Length / 1024;
         Assert.Equal($"Successfully uploaded 'finish'\nLevel size: {size}KB.\nLevel ID: 1", Get<TMP_Text>("Success Text").text);
+        Run("click \"Close Success\"");
+        Assert.Null(Find("Success Panel"));
 
         Upload("open");
         Assert.Equal("Could not upload level", MessageTitle());
@@ -82,6 +84,8 @@ public class OnlineTests : GameTest
 
         Upload("bare");
         Assert.Equal("An error occurred while trying to upload 'bare'.", Get<TMP_Text>("Error Text").text);
+        Run("click \"Close Error\"");
+        Assert.Null(Find("Error Panel"));
     }
 
     static string[] Entries() =>

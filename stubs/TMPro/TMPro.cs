@@ -1,5 +1,7 @@
-// Stand-in for the TextMesh Pro text components (TMPro): they keep their text and colour.
+// Stand-in for the TextMesh Pro text components (TMPro): they keep their text and colour; the
+// input field has the end-of-edit event, which the host raises.
 using UnityEngine;
+using UnityEngine.Events;
 
 namespace TMPro
 {
@@ -12,5 +14,6 @@ namespace TMPro
     public class TMP_InputField : Behaviour
     {
         public string text = "";
+        public UnityEvent<string> onEndEdit = new UnityEvent<string>();
     }
 }

@@ -84,7 +84,7 @@ namespace UnityEngine
                 body.transform.position += (Vector3)(body.velocity * dt);
                 foreach (Collider2D own in solid.Where(c => c.gameObject == body.gameObject))
                     foreach (Collider2D other in solid.Where(c => c.gameObject != body.gameObject))
-                        PushOut(body, own, other);
+                        PushOut(body, own, other, dt);
             }
 
             var now = new HashSet<(Collider2D, Collider2D)>();
@@ -106,18 +106,26 @@ namespace UnityEngine
         static Rigidbody2D Body(Collider2D c) => c.GetComponent<Rigidbody2D>();
         static Vector2 VelocityOf(Collider2D c) => Body(c) != null ? Body(c).impactVelocity : Vector2.zero;
 
-        /// <summary>Moves the body out along the shallower side and stops its speed into the other.</summary>
-        static void PushOut(Rigidbody2D body, Collider2D own, Collider2D other)
+        /// <summary>
+        /// Moves the body out along the side it came from this step, else the shallower side, and
+        /// stops its speed into the other. Side by side, another body takes half of the push; on
+        /// top, the moving body alone is pushed.
+        /// </summary>
+        static void PushOut(Rigidbody2D body, Collider2D own, Collider2D other, float dt)
         {
             var a = own.Bounds();
             var b = other.Bounds();
             Vector2 o = Overlap(a, b);
             if (o.x <= 0 || o.y <= 0) return;
-            Vector2 centreA = (a.min + a.max) / 2, centreB = (b.min + b.max) / 2;
-            if (o.x < o.y)
+            Vector2 back = body.impactVelocity * dt;
+            Vector2 before = Overlap((a.min - back, a.max - back), b);
+            Vector2 centreA = (a.min + a.max) / 2 - back, centreB = (b.min + b.max) / 2;
+            if ((before.x <= 0) != (before.y <= 0) ? before.x <= 0 : o.x < o.y)
             {
                 float sign = centreA.x < centreB.x ? -1 : 1;
-                body.transform.position += new Vector3(sign * o.x, 0, 0);
+                Rigidbody2D pushed = Body(other);
+                if (pushed != null) pushed.transform.position -= new Vector3(sign * o.x / 2, 0, 0);
+                body.transform.position += new Vector3(sign * (pushed != null ? o.x / 2 : o.x), 0, 0);
                 if (body.velocity.x * sign < 0) body.velocity = new Vector2(0, body.velocity.y);
             }
             else
