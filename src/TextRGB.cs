@@ -9,8 +9,7 @@ public class TextRGB: MonoBehaviour
     public Color color;
 
     /// <summary>
-    /// Color channels are floats in 0..1, so 255 is far out of range and the cycle takes hundreds
-    /// of frames per phase before a channel reaches zero.
+    /// The channels count from 0 to 255, one step a frame, and are scaled to 0..1 when applied.
     /// </summary>
     private void Start()
     {
@@ -41,6 +40,6 @@ public class TextRGB: MonoBehaviour
     /// </summary>
     private void LateUpdate()
     {
-        GetComponent<TMP_Text>().color = color;
+        GetComponent<TMP_Text>().color = color / 255f;
     }
 }

@@ -56,6 +56,23 @@ public class ClassicTests : GameTest
     }
 
     [Fact]
+    public void ChangeLevelsByIdLoadsThatLevelAndPastTheLastGoesToMenu()
+    {
+        StartClassic();
+        Run("send \"Game Manager\" ChangeLevels 1", "frames 1");
+        Assert.Equal("Portals [Last Level]", Get<TMP_Text>("Level Text").text);
+        Assert.Equal(2, Get<LevelManager>("Game Manager").currentLevel);
+
+        Run("send \"Game Manager\" ChangeLevels 0", "frames 1");
+        Assert.NotNull(Find("Level 1(Clone)"));
+        Assert.Null(Find("Level 2(Clone)"));
+        Assert.Equal("Level 1", Get<TMP_Text>("Level Text").text);
+
+        Run("send \"Game Manager\" ChangeLevels 2", "frames 30");
+        Assert.Equal("Menu", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
     public void SpikeRestartsTheLevelAndRisingLavaStops()
     {
         StartClassic();

@@ -29,8 +29,8 @@ namespace ChromaCore.Game
 
         /// <summary>
         /// With no id, deletes the level instance numbered currentLevel-1 (or 0), loads
-        /// levels[currentLevel] and advances. currentLevel is 1-based after loading, so level 3 in
-        /// the array gives currentLevel 4.
+        /// levels[currentLevel] and advances; with an id, loads levels[id]. currentLevel is 1-based
+        /// after loading, so level 3 in the array gives currentLevel 4.
         /// </summary>
         public void ChangeLevels(int id=-1)
         {
@@ -41,8 +41,8 @@ namespace ChromaCore.Game
             else { DeleteLevel(0); }
             if (id == -1)
             {
-                // Past the last level or in testing mode it loads "Menu" instead; the name text
-                // below still reads levels[currentLevel-1], which throws if currentLevel is 0.
+                // Past the last level or in testing mode it loads "Menu" instead and leaves the
+                // name text and status as they are.
                 if (currentLevel < levels.Length && !testing)
                 {
                     LoadLevel(currentLevel);
@@ -51,6 +51,7 @@ namespace ChromaCore.Game
                 else
                 {
                     sManager.LoadScene("Menu");
+                    return;
                 }
                 
                 if(currentLevel == levels.Length)
@@ -63,15 +64,15 @@ namespace ChromaCore.Game
                 
             } else if (id <= levels.Length)
             {
-                if (currentLevel < levels.Length && !testing)
+                if (id < levels.Length && !testing)
                 {
                     LoadLevel(id);
-                    currentLevel = id - 1;
-                    print("The currentLevel variable which just changed is equal to id-1 which may cause problems");
+                    currentLevel = id + 1;
                 }
                 else
                 {
                     sManager.LoadScene("Menu");
+                    return;
                 }
 
                 if (currentLevel == levels.Length)

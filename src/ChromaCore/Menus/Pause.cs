@@ -31,9 +31,9 @@ namespace ChromaCore.Menus
                 Time.timeScale = 1;
                 if (Settings.SettingLoader.hideCursor)
                 {
-                    // With hideCursor on, holding Right Shift shows the cursor unless
-                    // alwaysShowCursor is set.
-                    if (Input.GetKey(KeyCode.RightShift) && !alwaysShowCursor) Cursor.visible = true;
+                    // With hideCursor on, holding Right Shift or setting alwaysShowCursor shows the
+                    // cursor.
+                    if (Input.GetKey(KeyCode.RightShift) || alwaysShowCursor) Cursor.visible = true;
                     else Cursor.visible = false;
                 }
                 else

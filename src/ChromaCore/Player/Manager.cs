@@ -35,16 +35,16 @@ namespace ChromaCore.Player
         {
             if (shakeAmount > 0)
             {
-                Vector3 camPos = mainCam.transform.position;
+                Vector3 camPos = Vector3.zero;
 
-                // Offset is uniform in [-amount, amount]; amount 0.1 gives a jitter of up to ±0.1
-                // on each axis.
+                // Offset is uniform in [-amount, amount] around the camera's rest position at its
+                // parent's origin; amount 0.1 gives a jitter of up to ±0.1 on each axis.
                 float offsetX = Random.value * shakeAmount * 2 - shakeAmount;
                 float offsetY = Random.value * shakeAmount * 2 - shakeAmount;
                 camPos.x += offsetX;
                 camPos.y += offsetY;
 
-                mainCam.transform.position = camPos;
+                mainCam.transform.localPosition = camPos;
             }
         }
 

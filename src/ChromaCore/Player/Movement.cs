@@ -50,16 +50,15 @@ namespace ChromaCore.Player
             {
                 if (!GameObject.Find("Menus").GetComponent<Menus.Pause>().paused())
                 {
-                    // Touching ground, or touching a wall outside the 0.1 s jump window, restores
-                    // both jumps.
-                    if (IsGrounded() || TouchesWall() && !jumping) jumpCount = 0;
+                    // Touching ground or a wall outside the 0.1 s jump window restores both jumps.
+                    if ((IsGrounded() || TouchesWall()) && !jumping) jumpCount = 0;
                     // Because of the grouping, !jumping only applies to the joystick button; Jump
                     // checks it again anyway.
                     if ((Input.GetKeyDown(KeyCode.UpArrow) || Input.GetKeyDown(KeyCode.W)) || (Input.GetKeyDown(KeyCode.JoystickButton0) && !jumping)) StartCoroutine(Jump());
                 }
             } else
             {
-                if (IsGrounded() || TouchesWall() && !jumping) jumpCount = 0;
+                if ((IsGrounded() || TouchesWall()) && !jumping) jumpCount = 0;
                 if ((Input.GetKeyDown(KeyCode.UpArrow) || Input.GetKeyDown(KeyCode.W)) || (Input.GetKeyDown(KeyCode.JoystickButton0) && !jumping)) StartCoroutine(Jump());
             }
         }
