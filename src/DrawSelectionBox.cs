@@ -15,6 +15,9 @@ public class DrawSelectionBox : MonoBehaviour
     public bool enable = true;
     private void Start()
     {
+        // A pasted copy brings its source's line along; it gets a line of its own below.
+        Transform copiedLine = transform.Find(linePrefab.name + "(Clone)");
+        if (copiedLine != null) Destroy(copiedLine.gameObject);
         // The line is a child at the local origin, so it follows the object. The corner points it
         // draws are still computed in world space.
         lineRenderer = Instantiate(linePrefab).GetComponent<LineRenderer>();

@@ -323,10 +323,11 @@ public class EditorCore : MonoBehaviour
         }
         if (id == 1) //Special IDs
         {
+            // Empty or non-numeric text leaves the id as it is.
+            if (!int.TryParse(pSpecialId.text, out _)) return;
             switch (selectedObj.GetComponent<Block>().blockName)
             {
                 case "Key":
-                    // int.Parse throws on empty or non-numeric input.
                     selectedObj.GetComponent<Key>().id = int.Parse(pSpecialId.text);
                     break;
                 case "Button":
@@ -347,6 +348,9 @@ public class EditorCore : MonoBehaviour
     }
     void PasteObject()
     {
+        // As when building, a block with a placement limit is not placed again while one stands:
+        // the copied one does.
+        if (clipboard.GetComponent<Block>().limit) return;
         Vector3 worldPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 
         spawnObject(clipboard, worldPos, clipboard.transform.rotation);

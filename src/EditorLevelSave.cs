@@ -22,7 +22,7 @@ public static class EditorSaveSystem
         {
             BinaryFormatter bFormatter = new BinaryFormatter();
             bFormatter.Binder = new LevelDataBinder();
-            FileStream rs = new FileStream(path, FileMode.Open);
+            using FileStream rs = new FileStream(path, FileMode.Open);
             LevelData data = bFormatter.Deserialize(rs) as LevelData;
             rs.Close();
             return data;

@@ -141,6 +141,8 @@ public class LevelDataStorer : MonoBehaviour
                 }
             }
         }
+        // Only level files are listed.
+        files = System.Array.FindAll(files, name => name != null);
         listController.LoadItems(files);
     }
 

@@ -33,8 +33,11 @@ public class LevelSaver : MonoBehaviour
         GameObject levelObject = GameObject.Find("Level");
         if (levelObject.transform.childCount > 0)
         {
-            objects = new SerializableObject[levelObject.transform.childCount - 1];
+            // The spawn may stand anywhere among the children, or be missing: objects are counted
+            // as they are saved and the array is cut to that count.
+            objects = new SerializableObject[levelObject.transform.childCount];
             playerSpawn = new float[2];
+            int saved = 0;
             for (int i = 0; i < levelObject.transform.childCount; i++)
             {
                 GameObject child = levelObject.transform.GetChild(i).gameObject;
@@ -52,15 +55,15 @@ public class LevelSaver : MonoBehaviour
                         {
                             case "Button":
                                 int buttonid = child.GetComponent<ButtonObj>().id;
-                                objects[i - 1] = new SerializableObject(child.transform.position, child.transform.localScale, child.transform.rotation, 5, buttonid);
+                                objects[saved] = new SerializableObject(child.transform.position, child.transform.localScale, child.transform.rotation, 5, buttonid);
                                 break;
                             case "Key":
                                 int keyid = child.GetComponent<ChromaCore.Game.Key>().id;
-                                objects[i - 1] = new SerializableObject(child.transform.position, child.transform.localScale, child.transform.rotation, 4, keyid);
+                                objects[saved] = new SerializableObject(child.transform.position, child.transform.localScale, child.transform.rotation, 4, keyid);
                                 break;
                             case "Door":
                                 int doorid = child.GetComponent<Door>().id;
-                                objects[i - 1] = new SerializableObject(child.transform.position, child.transform.localScale, child.transform.rotation, 2, doorid);
+                                objects[saved] = new SerializableObject(child.transform.position, child.transform.localScale, child.transform.rotation, 2, doorid);
                                 break;
                         }
                     }
@@ -70,37 +73,39 @@ public class LevelSaver : MonoBehaviour
                         if (child.GetComponent<SpriteRenderer>().drawMode == SpriteDrawMode.Tiled)
                         {
                             Vector2 size = new Vector2(child.GetComponent<SpriteRenderer>().size.x * child.transform.localScale.x, child.GetComponent<SpriteRenderer>().size.y * child.transform.localScale.y);
-                            objects[i - 1] = new SerializableObject(child.transform.position, size, child.transform.rotation);
+                            objects[saved] = new SerializableObject(child.transform.position, size, child.transform.rotation);
                         }
                         else
                         {
-                            objects[i - 1] = new SerializableObject(child.transform.position, child.transform.localScale, child.transform.rotation);
+                            objects[saved] = new SerializableObject(child.transform.position, child.transform.localScale, child.transform.rotation);
                         }
                         string blockname = child.GetComponent<Block>().blockName;
                         switch (blockname)
                         {
                             case "Block":
-                                objects[i - 1].objId = 0; break;
+                                objects[saved].objId = 0; break;
                             case "Ice":
-                                objects[i - 1].objId = 1; break;
+                                objects[saved].objId = 1; break;
                             case "Door":
-                                objects[i - 1].objId = 2; break;
+                                objects[saved].objId = 2; break;
                             case "End":
-                                objects[i - 1].objId = 3; break;
+                                objects[saved].objId = 3; break;
                             case "Key":
-                                objects[i - 1].objId = 4; break;
+                                objects[saved].objId = 4; break;
                             case "Button":
-                                objects[i - 1].objId = 5; break;
+                                objects[saved].objId = 5; break;
                             case "Spike":
-                                objects[i - 1].objId = 6; break;
+                                objects[saved].objId = 6; break;
                             case "Lava":
-                                objects[i - 1].objId = 7; break;
+                                objects[saved].objId = 7; break;
                             case "Box":
-                                objects[i - 1].objId = 8; break;
+                                objects[saved].objId = 8; break;
                         }
                     }
+                    saved++;
                 }
             }
+            System.Array.Resize(ref objects, saved);
         }
         else
         {
