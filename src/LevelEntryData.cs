@@ -34,8 +34,14 @@ public class LevelEntryData : MonoBehaviour
     /// </summary>
     IEnumerator DownloadLevel(string fileURL, bool play = true)
     {
-        var www = UnityEngine.Networking.UnityWebRequest.Get(fileURL);
+        using var www = UnityEngine.Networking.UnityWebRequest.Get(fileURL);
         yield return www.SendWebRequest();
+        // A failed download writes no file, so a later try downloads again.
+        if (www.error != null)
+        {
+            MessageBox failed = new MessageBox("Level Download Failed", www.error, "ok");
+            yield break;
+        }
         string filePath;
         if (play)
         {

@@ -94,10 +94,11 @@ public class LootLockerManager : MonoBehaviour
                             return;
                         }
                         Debug.Log("Got player name");
+                        playerName.text = name;
                     });
 
                     // Sent right after SetPlayerName without waiting for it, so it can return the
-                    // old name.
+                    // old name; the set name is shown when the set succeeds.
                     LootLockerSDKManager.GetPlayerName((nameResponse) =>
                     {
                         if (!nameResponse.success)

@@ -23,7 +23,7 @@ public class OnlineLevelLoader : MonoBehaviour
     public static void LoadLevel(string path)
     {
         OnlineLevelLoader loader = GameObject.Find("LootLocker Manager").GetComponent<OnlineLevelLoader>();
-        loader.ClearLevel();
+        loader.ClearLevel(true);
         loader.LoadLevelData(path);
         loader.LoadLevelObjects();
     }
@@ -114,7 +114,7 @@ public class OnlineLevelLoader : MonoBehaviour
     {
         BinaryFormatter bFormatter = new BinaryFormatter();
         bFormatter.Binder = new LevelDataBinder();
-        FileStream rs = new FileStream(path, FileMode.Open);
+        using FileStream rs = new FileStream(path, FileMode.Open);
         LevelData data = bFormatter.Deserialize(rs) as LevelData;
         rs.Close();
         return data;

@@ -223,8 +223,13 @@ public class OnlineLevelManager : MonoBehaviour
     /// </summary>
     IEnumerator LoadLevelIcon(string imageURL, Image levelImage)
     {
-        UnityWebRequest www = UnityWebRequestTexture.GetTexture(imageURL);
+        using UnityWebRequest www = UnityWebRequestTexture.GetTexture(imageURL);
         yield return www.SendWebRequest();
+        if (www.error != null)
+        {
+            Debug.LogError("Could not load level icon\n" + www.error);
+            yield break;
+        }
         Texture2D loadedImage = DownloadHandlerTexture.GetContent(www);
 
         levelImage.sprite = Sprite.Create(loadedImage, new Rect(0, 0, loadedImage.width, loadedImage.height), Vector2.zero);

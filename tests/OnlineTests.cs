@@ -131,7 +131,14 @@ public class OnlineTests : GameTest
         Upload("course");
         string local = Path.Combine(dataPath, "Levels", "course.level");
         File.Delete(local);
-        Run("click \"Shared Levels\"", "frames 2", "send \"Entry 1\" DownloadLevel", "frames 2");
+        Run("click \"Shared Levels\"", "frames 2");
+        string served = new System.Uri(Get<LevelEntryData>("Entry 1").fileURL).LocalPath;
+        File.Move(served, served + ".away");
+        Run("send \"Entry 1\" DownloadLevel", "frames 2");
+        Assert.Equal("Level Download Failed", MessageTitle());
+        Assert.False(File.Exists(local));
+        File.Move(served + ".away", served);
+        Run("send \"Entry 1\" DownloadLevel", "frames 2");
         Assert.True(File.Exists(local));
         Assert.Equal("Level Download", MessageTitle());
 
