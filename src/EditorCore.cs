@@ -324,17 +324,17 @@ public class EditorCore : MonoBehaviour
         if (id == 1) //Special IDs
         {
             // Empty or non-numeric text leaves the id as it is.
-            if (!int.TryParse(pSpecialId.text, out _)) return;
+            if (!int.TryParse(pSpecialId.text, out int specialId)) return;
             switch (selectedObj.GetComponent<Block>().blockName)
             {
                 case "Key":
-                    selectedObj.GetComponent<Key>().id = int.Parse(pSpecialId.text);
+                    selectedObj.GetComponent<Key>().id = specialId;
                     break;
                 case "Button":
-                    selectedObj.GetComponent<ButtonObj>().id = int.Parse(pSpecialId.text);
+                    selectedObj.GetComponent<ButtonObj>().id = specialId;
                     break;
                 case "Door":
-                    selectedObj.GetComponent<Door>().id = int.Parse(pSpecialId.text);
+                    selectedObj.GetComponent<Door>().id = specialId;
                     break;
             }
         }

@@ -24,7 +24,6 @@ public static class EditorSaveSystem
             bFormatter.Binder = new LevelDataBinder();
             using FileStream rs = new FileStream(path, FileMode.Open);
             LevelData data = bFormatter.Deserialize(rs) as LevelData;
-            rs.Close();
             return data;
         }
         else

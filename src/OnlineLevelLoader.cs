@@ -116,7 +116,6 @@ public class OnlineLevelLoader : MonoBehaviour
         bFormatter.Binder = new LevelDataBinder();
         using FileStream rs = new FileStream(path, FileMode.Open);
         LevelData data = bFormatter.Deserialize(rs) as LevelData;
-        rs.Close();
         return data;
     }
     #endregion
