@@ -68,9 +68,9 @@ public class EditorTester : MonoBehaviour
             tester.reEnable[i] = doors[i - reEnable.Length];
         }
         Vector2 spawnPos = GameObject.FindGameObjectWithTag("LevelObject").transform.Find("Player Spawn(Clone)").transform.position;
-        GameObject pComponent = Instantiate(tester.player);
-        pComponent.GetComponent<ChromaCore.Player.Movement>().sounds = Camera.main.GetComponent<ChromaCore.Player.Sounds>();
-        pComponent.transform.position = spawnPos;
+        GameObject pObj = Instantiate(tester.player);
+        pObj.GetComponent<ChromaCore.Player.Movement>().sounds = Camera.main.GetComponent<ChromaCore.Player.Sounds>();
+        pObj.transform.position = spawnPos;
         if(!bypassTime)
             Time.timeScale = 1;
     }
