@@ -244,7 +244,7 @@ public class EditorCore : MonoBehaviour
 
         // A zero-direction raycast acts as a point hit test. Every hit object must have both a
         // DrawSelectionBox and a Block.
-        RaycastHit2D hit = Physics2D.Raycast((Vector2)worldPos, Vector2.zero);
+        RaycastHit2D hit = Physics2D.Raycast(worldPos, Vector2.zero);
         if (hit.collider != null)
         {
             if (selectedObj != null)

@@ -260,7 +260,7 @@ public class LevelDataStorer : MonoBehaviour
         else
         {                 
             
-            MessageBox msg = new MessageBox("Could not upload level", 
+            new MessageBox("Could not upload level", 
                 "This level does not have an 'End Portal' object.", "ok");
 
         }

@@ -39,7 +39,7 @@ public class LevelEntryData : MonoBehaviour
         // A failed download writes no file, so a later try downloads again.
         if (www.error != null)
         {
-            MessageBox failed = new MessageBox("Level Download Failed", www.error, "ok");
+            new MessageBox("Level Download Failed", www.error, "ok");
             yield break;
         }
         string filePath;
@@ -70,7 +70,7 @@ public class LevelEntryData : MonoBehaviour
         yield return new WaitForEndOfFrame();
         if (!play)
         {
-            MessageBox msg = new MessageBox("Level Download", "Level Download Complete!", "ok");
+            new MessageBox("Level Download", "Level Download Complete!", "ok");
             yield break;
         }
         OnlineLevelLoader.LoadLevel(filePath);

@@ -153,7 +153,6 @@ public class LootLockerManager : MonoBehaviour
                 Debug.LogError("Error trying to LogIn\n" + response.Error);
                 return;
             }
-            string sessionToken = response.SessionToken;
             StartSession();
         });
     }
@@ -170,11 +169,11 @@ public class LootLockerManager : MonoBehaviour
             if (!response.success)
             {
                 Debug.LogError("Error trying to request password reset\n" + response.Error);
-                MessageBox msg1 = new MessageBox("Error", "Could not request password reset.\nPlease try again.", "ok");
+                new MessageBox("Error", "Could not request password reset.\nPlease try again.", "ok");
 
                 return;
             }
-            MessageBox msg = new MessageBox("Success", "Sent a password reset request to " + email, "ok");
+            new MessageBox("Success", "Sent a password reset request to " + email, "ok");
 
             passwordResetWindow.SetActive(false);
 
@@ -188,7 +187,7 @@ public class LootLockerManager : MonoBehaviour
             if (response.success)
             {
                 Debug.Log("Logged out");
-                MessageBox msg = new MessageBox("Logged out", "You have successfully logged out.", "ok");
+                new MessageBox("Logged out", "You have successfully logged out.", "ok");
 
                 logInSettings.SetActive(true);
                 managerSettings.SetActive(false);

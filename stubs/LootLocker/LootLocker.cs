@@ -26,7 +26,7 @@ namespace LootLocker.Requests
         public override string ToString() => success ? "success" : Error;
     }
 
-    public class LootLockerWhiteLabelLoginResponse : LootLockerResponse { public string SessionToken; }
+    public class LootLockerWhiteLabelLoginResponse : LootLockerResponse { }
     public class LootLockerSessionResponse : LootLockerResponse { public int player_id; }
     public class LootLockerPlayerNameResponse : LootLockerResponse { public string name; }
     public class LootLockerUserGenerateContentResponse : LootLockerResponse { public int asset_candidate_id; }
@@ -119,7 +119,7 @@ namespace LootLocker.Requests
             loggedIn = account;
             remembered = remember ? account : null;
             Save();
-            onComplete(new LootLockerWhiteLabelLoginResponse { success = true, SessionToken = Guid.NewGuid().ToString("N") });
+            onComplete(new LootLockerWhiteLabelLoginResponse { success = true });
         }
 
         /// <summary>True when a remembered login can start a session.</summary>

@@ -20,8 +20,7 @@ namespace ChromaCore.Game
                     else
                     {
                         OnlineLevelPlayer.ExitLevel();
-                        // The constructor alone shows the box; the variable is not used further.
-                        MessageBox messageBox = new MessageBox("You won!", "You won lol");
+                        new MessageBox("You won!", "You won lol");
                     }
                 }
                 else

@@ -106,16 +106,14 @@ namespace ChromaCore.Settings
         //Type conversion
         public static int ConvertToInt(bool input)
         {
-            int output = (input) ? 1 : 0;
-            return output;
+            return input ? 1 : 0;
         }
         /// <summary>
         /// Only 1 is true; any other stored value, including 2 or -1, is false.
         /// </summary>
         public static bool ConvertToBool (int input)
         {
-            bool output = (input == 1 ? true: false);
-            return output;
+            return input == 1;
         }
 
         /// <summary>
