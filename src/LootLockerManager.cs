@@ -65,11 +65,11 @@ public class LootLockerManager : MonoBehaviour
 
             registerWindow.SetActive(false);
 
-            LootLockerSDKManager.WhiteLabelLogin(email, password, (x) =>
+            LootLockerSDKManager.WhiteLabelLogin(email, password, (loginResponse) =>
             {
-                if (!x.success)
+                if (!loginResponse.success)
                 {
-                    Debug.LogError("Error logging in\n" + x.Error);
+                    Debug.LogError("Error logging in\n" + loginResponse.Error);
                     return;
                 }
                 LootLockerSDKManager.StartWhiteLabelSession((session) =>

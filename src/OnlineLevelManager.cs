@@ -197,12 +197,12 @@ public class OnlineLevelManager : MonoBehaviour
                 ulong[] playerIDs = { (ulong)response.assets[i].asset_candidate.created_by_player_id };
                 // The author name may arrive after UpdateItem has already run, so the text is also
                 // set directly when the lookup returns.
-                LootLockerSDKManager.LookupPlayerNamesByPlayerIds(playerIDs, (a) =>
+                LootLockerSDKManager.LookupPlayerNamesByPlayerIds(playerIDs, (namesResponse) =>
                 {
-                    if (a.success)
+                    if (namesResponse.success)
                     {
-                        data.author = a.players[0].name;
-                        data.authorText.text = a.players[0].name;                        
+                        data.author = namesResponse.players[0].name;
+                        data.authorText.text = namesResponse.players[0].name;                        
                     }
                     else
                     {

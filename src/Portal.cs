@@ -13,10 +13,10 @@ public class Portal : MonoBehaviour
 
     public bool canTeleport = true;
 
-    void OnCollisionEnter2D(Collision2D other)
+    void OnCollisionEnter2D(Collision2D collision)
     {
         if(canTeleport)
-            StartCoroutine(Teleport(other));
+            StartCoroutine(Teleport(collision));
     }
 
     IEnumerator Teleport(Collision2D collision){
